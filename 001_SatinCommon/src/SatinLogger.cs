@@ -86,7 +86,7 @@ namespace SatinCommon
         public static string getExecutablePath()
         {
             string x = System.Reflection.Assembly.GetExecutingAssembly().Location;
-            int p = x.LastIndexOf('\\');
+            int p = x.LastIndexOf(Path.DirectorySeparatorChar);
             // The folder is returned without a trailing backslash.
             return x.Substring(0,p);
         }

@@ -15,7 +15,7 @@ namespace Manifest
         /// A directive's enum value is its position in the directives array (see the cast in
         /// Command), so both lists must keep the same order.
         /// </summary>
-        public enum Directives { Unknown, Section, Get, If, Endif, Exists, Nexists, EOF };
+        public enum Directives { Unknown, Section, Get, If, Endif, Exists, Exec, Nexists, EOF };
         public static string[] directives = { "#UNKNOWN", "#SECTION", "#GET", "#IF", "#ENDIF", "#EXISTS", "#EXEC", "#NEXISTS", "#EOF" };
         private static string legalDirectivechars =
             "ABCDEFGHIJKLMNOPQRSTUVWXYZ";
@@ -51,6 +51,10 @@ namespace Manifest
         private static string list, web, source, target, path;
         private static Dictionary<string, string> uninstall;
         static Stack<bool> ifblock;
+        static void Main(string[] args)
+        {
+            Mainly(args);
+        }
         private static void Mainly(string[] args)
         {
             path = G.getExecutablePath();
@@ -157,8 +161,17 @@ namespace Manifest
 
                     break;
 
-                // #GET shares the #EXISTS check.
+                case backup.Directives.If:
+
+                    ifblock.Push(currentState);
+
+                    break;
+
                 case backup.Directives.Get:
+
+                    if (currentState) getFile(command.parameters);
+
+                    break;
 
                 case backup.Directives.Exists:
 
@@ -335,7 +348,7 @@ namespace Manifest
                     brackets--;
                 index++;
                 // An unclosed bracket ends the script with #EOF so the caller's loop stops.
-                if (index == data.Length)
+                if (brackets != -1 && index == data.Length)
                 {
                     g.WriteLog("Command " + command + " parameter is not completed properly ");
                     return new Command("#EOF", "");

@@ -78,7 +78,7 @@ namespace general
         {
             String pathToProgram = System.Reflection.Assembly.GetExecutingAssembly().Location;
             // For example, "C:\app\csv-format.exe" yields "C:\app", with no trailing backslash.
-            int i = pathToProgram.LastIndexOf('\\');
+            int i = pathToProgram.LastIndexOf(Path.DirectorySeparatorChar);
 
             return pathToProgram.Substring(0, i);
         }
