@@ -36,13 +36,13 @@ namespace Satin.Tests
             string folder = Run.Folder();
 
             Run.Program("Manifest.exe", "list=./none.txt path=" + folder, folder, out string output);
-            RunManifest(folder, "#SECTION(a)\n#ENDIF()\n#EOF\n");
+            RunManifest(folder, "#SECTION(a)\n#ENDIF()\n#EOF");
 
             string errors = File.ReadAllText(Path.Combine(folder, "log", "error.txt"));
             Assert.Contains("[-100] list file [./none.txt] does not exist", errors);
             Assert.Contains("[-3] Error #ENDIF without matching #IF", errors);
             Assert.Contains("[-1] Command #EOF has no parameters", errors);
-            Assert.Contains("Command #GET parameter is not completed properly", RunManifest(folder, "#SECTION(a)\n#GET(file=x"));
+            Assert.Contains("Command #GET parameter is not completed properly", RunManifest(folder, "#SECTION(a)\n#GET("));
         }
     }
 }

@@ -19,6 +19,10 @@ namespace Satin.Tests
 
             Assert.Contains("Processing file: ./data.csv", output);
             Assert.Equal("id,text\r\n1,\"one|two\"\r\n2,\"a|b \"\"q\"\"|c\"\n", File.ReadAllText(file));
+
+            File.WriteAllBytes(file, new byte[] { (byte)'"', 0xE9, 13, 10, 0xEF, (byte)'"' });
+            Run.Program("csv-format.exe", "./data.csv", folder, out output);
+            Assert.Equal(new byte[] { (byte)'"', 0xE9, (byte)'|', 0xEF, (byte)'"' }, File.ReadAllBytes(file));
         }
 
         [Fact]

@@ -103,6 +103,7 @@ namespace Manifest
                 return;
             }
             string data = sr.ReadToEnd();
+            sr.Close();
             Command cmd = getCommand(ref data);
             executeCommand(cmd);
             while (cmd.command != "#EOF")
@@ -321,8 +322,8 @@ namespace Manifest
             int index = start + 1;
 
             // Directive names are matched case-insensitively and end at the first character
-            // outside A–Z.
-            while (legalDirectivechars.IndexOf(data.ToUpper()[index]) != -1)
+            // outside A–Z, or at the end of the data.
+            while (index < data.Length && legalDirectivechars.IndexOf(data.ToUpper()[index]) != -1)
                 index++;
             string command = data.Substring(start, index - start);
             // The data is consumed only up to the directive name, so the next search starts from
@@ -342,17 +343,17 @@ namespace Manifest
             // matching ')', so nested brackets stay in the parameter.
             while (brackets != -1)
             {
+                // An unclosed bracket ends the script with #EOF so the caller's loop stops.
+                if (index == data.Length)
+                {
+                    g.WriteLog("Command " + command + " parameter is not completed properly ");
+                    return new Command("#EOF", "");
+                }
                 if (data[index] == '(')
                     brackets++;
                 else if (data[index] == ')')
                     brackets--;
                 index++;
-                // An unclosed bracket ends the script with #EOF so the caller's loop stops.
-                if (brackets != -1 && index == data.Length)
-                {
-                    g.WriteLog("Command " + command + " parameter is not completed properly ");
-                    return new Command("#EOF", "");
-                }
             }
             // Worked example: for data "(ab)", start is 0 and index ends at 4, so the length is
             // 4-0-2=2 and the parameter is "ab" without either bracket.

@@ -37,12 +37,15 @@ namespace csv_format
                     logger.WriteLog("Processing file: " + args[0]);
 
                     string file;
+                    Encoding encoding;
 
                     try
                     {
-                        // Read file in
-                        StreamReader sr = new StreamReader(args[0]);
+                        // Read file in as Latin-1 unless it starts with a byte order mark, so every
+                        // byte of a single-byte or UTF-8 file is written back unchanged.
+                        StreamReader sr = new StreamReader(args[0], Encoding.GetEncoding(28591), true);
                         file = sr.ReadToEnd( );
+                        encoding = sr.CurrentEncoding;
                         sr.Close( );
                     }
                     catch (Exception e)
@@ -134,7 +137,7 @@ namespace csv_format
                     try
                     {
                         // write file
-                        StreamWriter sw = new StreamWriter(args[0], false);
+                        StreamWriter sw = new StreamWriter(args[0], false, encoding);
                         sw.Write(sb.ToString());
                         sw.Close();
                     }

@@ -70,6 +70,8 @@ namespace general
                 writer = new StreamWriter(File.Open(filepath + logFileName, FileMode.Append));
                 writer.WriteLine(DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss") + " Error writing to logfile " + exception.Message);
                 System.Console.WriteLine("Error writing to logfile " + exception.Message);
+                writer.WriteLine(logMessage);
+                System.Console.WriteLine(logMessage);
                 writer.Close();
             }
         }
