@@ -51,11 +51,7 @@ namespace Manifest
         private static string list, web, source, target, path;
         private static Dictionary<string, string> uninstall;
         static Stack<bool> ifblock;
-        static void Main(string[] args)
-        {
-            Mainly(args);
-        }
-        private static void Mainly(string[] args)
+        private static void Main(string[] args)
         {
             path = G.getExecutablePath();
             g = new G("Manifest", "manifest.log", G.getExecutablePath());
@@ -316,7 +312,7 @@ namespace Manifest
         {
             //find a match in the directive list
             int start = data.IndexOf('#');
-            // With no '#' left, #EOF is returned, which ends the loop in Mainly.
+            // With no '#' left, #EOF is returned, which ends the loop in Main.
             if (start == -1) return new Command("#EOF", "");
 
             int index = start + 1;
