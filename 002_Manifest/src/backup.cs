@@ -47,14 +47,14 @@ namespace Manifest
             }
         }
 
-        private static G g;
+        private static Logger logger;
         private static string list, web, source, target, path;
         private static Dictionary<string, string> uninstall;
         static Stack<bool> ifblock;
         private static void Main(string[] args)
         {
-            path = G.getExecutablePath();
-            g = new G("Manifest", "manifest.log", G.getExecutablePath());
+            path = Logger.getExecutablePath();
+            logger = new Logger("Manifest", "manifest.log", Logger.getExecutablePath());
             ifblock = new Stack<bool>();
             for (int i = 0; i < args.Length; i++)
             {
@@ -80,7 +80,7 @@ namespace Manifest
                             // Other code appends file names directly, so a trailing backslash is
                             // required.
                             if (!path.EndsWith("\\")) path = path + "\\";
-                            g.filepath = path;
+                            logger.filepath = path;
                             break;
                     }
             }
@@ -88,14 +88,14 @@ namespace Manifest
             // File.Exists returns false when no list argument was given.
             if (!File.Exists(list))
             {
-                g.WriteLog("list file [" + list + "] does not exist", -100, 0, false);
+                logger.WriteLog("list file [" + list + "] does not exist", -100, 0, false);
                 return;
             }
             StreamReader sr = null;
             try { sr = new StreamReader(File.Open(list, FileMode.Open)); }
             catch (Exception e)
             {
-                g.WriteLog("Error opening manifest file " + e.Message, -101, 0, false);
+                logger.WriteLog("Error opening manifest file " + e.Message, -101, 0, false);
                 return;
             }
             string data = sr.ReadToEnd();
@@ -132,7 +132,7 @@ namespace Manifest
 
                     if (ifblock.Count == 0)
 
-                        g.WriteLog("Error #ENDIF without matching #IF", -3, 0, false);
+                        logger.WriteLog("Error #ENDIF without matching #IF", -3, 0, false);
 
                     else
 
@@ -220,7 +220,7 @@ namespace Manifest
                     case "min-date":
                         if (e.Length == 2)
                             if (!DateTime.TryParse(e[1], out mindate))
-                                g.WriteLog("Cannot parse date " + e[1], -4, 0, false);
+                                logger.WriteLog("Cannot parse date " + e[1], -4, 0, false);
                         break;
                     case "folder":
                         if (e.Length == 2)
@@ -233,7 +233,7 @@ namespace Manifest
                     case "size":
                         if (e.Length == 2)
                             if (!long.TryParse(e[1], out size))
-                                g.WriteLog("Cannot parse number " + e[1], -5, 0, false);
+                                logger.WriteLog("Cannot parse number " + e[1], -5, 0, false);
                         break;
                     case "service":
                         if (e.Length == 2)
@@ -261,21 +261,21 @@ namespace Manifest
                 // replacement.
                 if (version != "")
                 {
-                    g.WriteLog("file version required: " + version + " File actual version " + FileVersionInfo.GetVersionInfo(fileSource).FileVersion);
+                    logger.WriteLog("file version required: " + version + " File actual version " + FileVersionInfo.GetVersionInfo(fileSource).FileVersion);
                     if (FileVersionInfo.GetVersionInfo(fileSource).FileVersion != version)
                         replaceFile = true;
 
                 }
                 else if (mindate != DateTime.Parse("1970-01-01"))
                 {
-                    g.WriteLog("file datetime required: " + mindate.ToShortDateString() + " actual datetime: " + File.GetLastWriteTime(fileSource).ToShortDateString());
+                    logger.WriteLog("file datetime required: " + mindate.ToShortDateString() + " actual datetime: " + File.GetLastWriteTime(fileSource).ToShortDateString());
                     if (mindate > File.GetLastWriteTime(fileSource))
                         replaceFile = true;
                 }
                 else if (size != 0)
                 {
                     FileInfo f = new FileInfo(fileSource);
-                    g.WriteLog("File size required: " + size.ToString() + " actual size: " + f.Length.ToString());
+                    logger.WriteLog("File size required: " + size.ToString() + " actual size: " + f.Length.ToString());
                     if (f.Length != size) replaceFile = true;
                 }
             }
@@ -330,7 +330,7 @@ namespace Manifest
             start = data.IndexOf('(');
             if (start == -1)
             {
-                g.WriteLog("Command " + command + " has no parameters ", -1, 0, false);
+                logger.WriteLog("Command " + command + " has no parameters ", -1, 0, false);
                 return new Command(); //unknown command
             }
             int brackets = 0;
@@ -342,7 +342,7 @@ namespace Manifest
                 // An unclosed bracket ends the script with #EOF so the caller's loop stops.
                 if (index == data.Length)
                 {
-                    g.WriteLog("Command " + command + " parameter is not completed properly ");
+                    logger.WriteLog("Command " + command + " parameter is not completed properly ");
                     return new Command("#EOF", "");
                 }
                 if (data[index] == '(')

@@ -6,9 +6,9 @@ namespace Library
     /// Manifest's logger: an instance face on SatinLogger, which writes folder\log\logFileName
     /// and, for negative levels, folder\log\error.txt.
     /// </summary>
-    public class G : SatinLogger
+    public class Logger : SatinLogger
     {
-        public G(string Source, string LogFileName, string Filepath)
+        public Logger(string Source, string LogFileName, string Filepath)
         {
             Init(Filepath, Source, LogFileName);
         }
