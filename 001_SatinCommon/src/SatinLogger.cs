@@ -37,7 +37,7 @@ namespace SatinCommon
         public string getVersion()
         {
    
-            return Assembly.GetExecutingAssembly().GetName().Version.ToString(); ;
+            return Assembly.GetExecutingAssembly().GetName().Version.ToString();
         }
      
         public static void WriteLog(string message)
@@ -133,8 +133,7 @@ namespace SatinCommon
             }
             while (!(readline.Split('=').Length ==2));
 
-            string line = readline;
-            string[] result = line.Split('=');
+            string[] result = readline.Split('=');
 
             if (result.Length == 2)
             {

@@ -325,7 +325,6 @@ namespace Manifest
             // The data is consumed only up to the directive name, so the next search starts from
             // there.
             data = data.Substring(index);
-            start = index;
 
             start = data.IndexOf('(');
             if (start == -1)
